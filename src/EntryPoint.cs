@@ -57,24 +57,24 @@ namespace Plugin
                 .Enrich.WithProperty("ReleaseVersion", Consts.ReleaseVersion)
                 .Enrich.WithProperty("ReleaseType", Consts.ReleaseType)
                 .WriteTo.Http(Consts.ElkUrl, queueLimitBytes: null)
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = Consts.SentryDsn;
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = Sentry.StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 100; // Set max 100
-                    item.Environment = Consts.ReleaseType;
-                    item.Release = Consts.ReleaseVersion;
+                    options.Dsn = Consts.SentryDsn;
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = Sentry.StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100; // Set max 100
+                    options.Environment = Consts.ReleaseType;
+                    options.Release = Consts.ReleaseVersion;
                     // Information and above become breadcrumbs; only Warning and above are sent as
                     // Sentry events.
-                    item.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
-                    item.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
+                    options.MinimumBreadcrumbLevel = Serilog.Events.LogEventLevel.Information;
+                    options.MinimumEventLevel = Serilog.Events.LogEventLevel.Warning;
 
-                    item.DefaultTags.Add("ProjectName", Consts.ProjectName);
-                    item.DefaultTags.Add("SourceName", Consts.SourceName);
-                    item.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
-                    item.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
-                    AddIikoTags(item);
+                    options.DefaultTags.Add("ProjectName", Consts.ProjectName);
+                    options.DefaultTags.Add("SourceName", Consts.SourceName);
+                    options.DefaultTags.Add("ReleaseVersion", Consts.ReleaseVersion);
+                    options.DefaultTags.Add("ReleaseType", Consts.ReleaseType);
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
@@ -84,14 +84,14 @@ namespace Plugin
         /// DefaultTags.Add throws on a duplicate key, so these tag names must differ from the ones
         /// added above.
         /// </summary>
-        private static void AddIikoTags(SentrySerilogOptions item)
+        private static void AddIikoTags(SentrySerilogOptions options)
         {
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal.Name);
+            options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal.Name);
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", restaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
 
         /// <summary>
